@@ -35,7 +35,7 @@ public class AdPayCallback : MonoBehaviour
                 Debug.Log("+++AdPayCallback payStr : " + results[2]);
                 if (callback != null)
                 {
-                    if (results[1] != "0" || results[1] != "6")
+                    if (results[1] != "0" && results[1] != "6")
                     {
                         PlayerPrefs.SetInt("NoAds", 1);
                     }

@@ -14,7 +14,7 @@ public partial class ClientApp : KBEMain
 {
     public static ClientApp instance = null;
     public string download_res_url_port = "80";
-    private FileUtils file;
+    private FileUtils file = FileUtils.getInstance();
     private string user_name;
     private string password;
     public float time = 0.0f;
@@ -198,6 +198,20 @@ public partial class ClientApp : KBEMain
 
         wait_list = en.wait_list.Count;
 
+    }
+
+    /// <summary>
+    /// Twelve random letters and digits, for a new account's name or password.
+    /// </summary>
+    private string randString()
+    {
+        const string chars = "abcdefghijklmnopqrstuvwxyz0123456789";
+        char[] s = new char[12];
+        for (int i = 0; i < s.Length; i++)
+        {
+            s[i] = chars[UnityEngine.Random.Range(0, chars.Length)];
+        }
+        return new string(s);
     }
 
     public void onLoginFailed(UInt16 code)

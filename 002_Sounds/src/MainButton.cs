@@ -440,6 +440,7 @@ public class MainButton : UIButtonListenner {
     }
 
     void onDrag(GameObject t, Vector2 p){
+        velocity = p;
 	}
 
     /// <summary>
@@ -874,7 +875,7 @@ public class MainButton : UIButtonListenner {
 		{
 			this.shop_ship.SetActiveRecursively(false);
 			this.ship.SetActiveRecursively(true);
-            if (environment.High)
+            if (environment.getHigh())
             {
                 cm2.GetComponent<CameraEffect>().Close();
             }
@@ -1473,8 +1474,8 @@ public class MainButton : UIButtonListenner {
             Vector3 speed = Vector3.zero;
 			// Horizontal input turns yaw, limited to ±15, and vertical input turns pitch, limited
 			// to ±10. Both are doubled and scaled by frame time.
-			speed.y = Mathf.Clamp(velocity.x,-10,10);
-			speed.x = Mathf.Clamp(velocity.y,-15,15);
+			speed.y = Mathf.Clamp(velocity.y,-10,10);
+			speed.x = Mathf.Clamp(velocity.x,-15,15);
 			Vector3 euler = cm.eulerAngles + new Vector3(-speed.y*2,speed.x*2,0.0f)*Time.deltaTime;
 			// eulerAngles returns pitch in 0..360, so a slight upward tilt reads as about 350.
 			// Wrapping anything above 90 down by 360 turns 350 into -10, which the lower clamp
@@ -1941,7 +1942,7 @@ public class MainButton : UIButtonListenner {
         }
         if (now == MainUIStatus.AloneEnd)
         {
-            if (button.name.Equals("battl\u0001e_button"))
+            if (button.name.Equals("battle_button"))
             {
                 alone_panel.GetComponent<NGUIAlonePanel>().nextBattle();
                 return true;

@@ -796,6 +796,11 @@ public partial class PlayingButton : UIButtonListenner
         Application.LoadLevel("Loading");
     }
 
+    public void rate()
+    {
+        on(rate_panel);
+    }
+
     public void aimShow(bool show)
     {
         aim_panel.SetActiveRecursively(show);
@@ -1198,7 +1203,7 @@ public partial class PlayingButton : UIButtonListenner
 
     private float xue;
     private float shan;
-    private int tx;
+    private int tx = 1;
 
     private UISprite dang_icon;
 

@@ -1,0 +1,42 @@
+/// <summary>
+/// The menu's screens. The ad part names some of them otherwise: those names are aliases of the
+/// same values, so both parts keep their names.
+/// </summary>
+public enum MainUIStatus
+{
+    Start,
+    MainPage,
+    VideoReward,
+    pvp_unlock,
+    quit,
+    ship_info,
+    Playing,
+    Shop_1,
+    Shop_2,
+    DailyBonus,
+    Rank,
+    rank_dialog_1,
+    rank_dialog_2,
+    Recharge_1,
+    Recharge_2,
+    BuySlot,
+    LimitedOffer,
+    Settings,
+    Upgrade,
+    Statement,
+    Info,
+    Register,
+    OthersInfo,
+    level,
+    level_choose,
+    rank_bonus,
+    AloneEnd,
+    UI_More,
+    UI_DuelEntry,
+    UI_Blocker,
+    main = MainPage,
+    UI_GameView = MainPage,
+    UI_LeaderboardEx = Rank,
+    UI_PersonalInfo = Info,
+    UI_ChallengeEntry = level,
+}

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Reflection;
+using KBEngine;
+using Saber.Constant;
+using Saber.Scenes;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Every test starts from a clean engine: no objects, no PlayerPrefs, no save folder, no game
+/// singletons.
+/// </summary>
+public abstract class GameTest
+{
+    static readonly string Save = Path.Combine(AppContext.BaseDirectory, "save");
+
+    protected GameTest()
+    {
+        Application.persistentDataPath = Save;
+        Engine.Reset();
+        Clear(typeof(Adunion4Unity), "mInstance");
+        Clear(typeof(MyEnvironment), "instance");
+        Clear(typeof(SceneManager), "instance");
+        Clear(typeof(testAndroid), "ads_showing");
+        Server.calls.Clear();
+    }
+
+    static void Clear(Type type, string field)
+    {
+        FieldInfo f = type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic);
+        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+    }
+
+    protected static MyEnvironment Env { get { return MyEnvironment.GetInstance(); } }
+
+    /// <summary>
+    /// Starts the game as the example does, and lets the menu open.
+    /// </summary>
+    protected static void StartGame(bool low = false)
+    {
+        Host.Start(Save, low);
+        Host.Wait(1.1f);
+    }
+
+    protected static void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Host.Run(command);
+        }
+    }
+
+    protected static GameObject Find(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    protected static bool Shown(string name)
+    {
+        return GameObject.Find(name) != null;
+    }
+
+    protected static T Get<T>(string name)
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+}
