@@ -215,6 +215,8 @@ public static class Scenes
         hud.box_icon = Make("box_icon", map.transform, typeof(UISprite), typeof(UIAnchor));
         hud.cam = Make("cam", map.transform, typeof(UIAnchor)).GetComponent<UIAnchor>();
         hud.hp_text = Make("hp_text", root.transform, typeof(UILabel), typeof(hp));
+        hud.xuetiao_item = Make("xuetiao_item", root.transform, typeof(NGUIXuetiaoItem));
+        hud.danji_xuetiao = Make("danji_xuetiao", root.transform, typeof(NGUIXuetiaoItem));
         hud.xuetiao = Make("xuetiao", root.transform, typeof(UISprite), typeof(SpriteScroll)).GetComponent<UISprite>();
         hud.gear = Make("gear", shoot, typeof(UIAnchor), typeof(UISprite)).GetComponent<UIAnchor>();
         hud.gears = new[] { -0.3f, -0.1f, 0.1f, 0.3f };

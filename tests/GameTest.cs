@@ -53,6 +53,25 @@ public abstract class GameTest
         }
     }
 
+    /// <summary>
+    /// What the game and its stand-ins print while the action runs.
+    /// </summary>
+    protected static string Output(Action action)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter { NewLine = "\n" };
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     protected static GameObject Find(string name)
     {
         return GameObject.Find(name);

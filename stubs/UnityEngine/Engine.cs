@@ -70,7 +70,7 @@ namespace UnityEngine
 
         static bool Ready(Component c)
         {
-            return !c.destroyed && !c.doomed && c.awoken && c.On && c.owner.activeInHierarchy;
+            return !c.destroyed && !c.doomed && !c.owner.doomed && c.awoken && c.On && c.owner.activeInHierarchy;
         }
 
         static void Load()
@@ -366,7 +366,8 @@ namespace UnityEngine
 
         public static void LogException(Exception e)
         {
-            Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+            string trace = string.Join(Environment.NewLine, Array.FindAll(e.StackTrace.Split(Environment.NewLine), l => !l.TrimStart().StartsWith("at System.")));
+            Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + trace);
         }
     }
 
