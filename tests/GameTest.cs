@@ -45,6 +45,31 @@ public abstract class GameTest
         Host.Wait(1.1f);
     }
 
+    /// <summary>
+    /// Clicks each button in turn, apart enough for the menu to take each click.
+    /// </summary>
+    protected static void Click(params string[] buttons)
+    {
+        foreach (string button in buttons)
+        {
+            Host.Wait(0.15f);
+            Host.Run("click " + button);
+        }
+    }
+
+    /// <summary>
+    /// From the menu to the first solo level, past its mission info, as a player who has done the
+    /// tutorial and seen today's daily bonus.
+    /// </summary>
+    protected static void StartLevel()
+    {
+        Env.Freshman = false;
+        Env.daily_show = true;
+        Click("main_battle_button", "mission_start_button");
+        Host.Wait(0.2f);
+        Host.Run("key escape");
+    }
+
     protected static void Run(params string[] commands)
     {
         foreach (string command in commands)
