@@ -26,6 +26,7 @@ public abstract class GameTest
         Clear(typeof(SceneManager), "instance");
         Clear(typeof(testAndroid), "ads_showing");
         Server.calls.Clear();
+        Server.online = true;
     }
 
     static void Clear(Type type, string field)

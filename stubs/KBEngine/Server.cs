@@ -25,9 +25,13 @@ namespace KBEngine
         public static readonly List<string> calls = new List<string>();
         static int lastId;
 
+        /// <summary>While false the server is unreachable: a login gets no answer.</summary>
+        public static bool online = true;
+
         internal static void Login(KBEngineApp app, string username)
         {
             Debug.Log("server <- login(" + username + ")");
+            if (!online) return;
             Entity account = Make(app, "KBEngine.Account");
             foreach (KeyValuePair<string, object> p in NewAccount()) account.setDefinedProperty(p.Key, p.Value);
             app.connected = true;
