@@ -96,7 +96,7 @@ public static class Scenes
     public static Object Prefab(string path)
     {
         string[] parts = path.Split('/');
-        var prefab = new GameObject(parts[1]);
+        var prefab = new GameObject(parts[0] == "Audio" ? parts[1] : "ship_show_" + parts[1]);
         if (parts[0] == "Audio")
         {
             AudioSource source = prefab.AddComponent<AudioSource>();
@@ -119,6 +119,12 @@ public static class Scenes
         GameObject root = new GameObject("UI Root");
         MainButton menu = root.AddComponent<MainButton>();
         Panels(root, menu, MenuPanels);
+        // On a low-end device the menu is its plain buttons: nothing there hides the loading panel.
+        if (!MyEnvironment.GetInstance().getHigh())
+        {
+            menu.loading_panel.active = false;
+            menu.main_panel.SetActiveRecursively(true);
+        }
         Make("main_drag", root.transform, typeof(DragAndPress)).GetComponent<DragAndPress>().drag = true;
         menu.juhua = Make("juhua", root.transform, typeof(NGUIJuhua));
         menu.button = Make("button", root.transform, typeof(NGUIShipItem), typeof(UIDragScrollView), typeof(UIEvent), typeof(UISprite));
