@@ -215,6 +215,11 @@ public static class Scenes
         Control("shoot_down_button", shoot, true);
         Control("scroll", shoot, true);
         hud.setting_panel.AddComponent<SettingPanel>().ui = hud;
+        // The help pages keep their state when the help panel is shown; the HUD picks them.
+        GameObject pages = Make("help_pages", hud.help_panel.transform, typeof(NotShow));
+        hud.info_help = Make("info_help", pages.transform);
+        hud.yulei_help = Make("yulei_help", pages.transform);
+        hud.info_help.active = hud.yulei_help.active = false;
 
         GameObject map = Make("minimap", root.transform);
         hud.shoot_ship = Make("shoot_ship", map.transform, typeof(UISprite), typeof(UIAnchor), typeof(UIStretch));
