@@ -263,7 +263,7 @@ public static class Scenes
         }
 
         // An explosion and a splash, handed back to the game when their time runs out.
-        foreach (string effect in new[] { "baozha_0", "shuihua_0" })
+        foreach (string effect in new[] { "baozha_effect", "shuihua_effect" })
         {
             Make(effect, null, typeof(BackToGame)).GetComponent<BackToGame>().time = 1;
         }
