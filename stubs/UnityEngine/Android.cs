@@ -29,10 +29,7 @@ namespace UnityEngine
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            MemberInfo[] members = type.GetMember(fieldName, BindingFlags.Public | BindingFlags.Static);
-            object value = members.Length == 0 ? null
-                : members[0] is FieldInfo ? ((FieldInfo)members[0]).GetValue(null) : ((PropertyInfo)members[0]).GetValue(null);
-            return Wrap<FieldType>(value);
+            return Wrap<FieldType>(type.GetField(fieldName).GetValue(null));
         }
 
         public void Dispose() { }
