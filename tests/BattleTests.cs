@@ -127,6 +127,11 @@ public class BattleTests : GameTest
         Ship.kills = 3;
         Host.Wait(1.1f);
         Assert.Equal("3", Hud.kills_txt.label.text);
+        Ship.kills = 4;
+        Host.Wait(0.1f);
+        Assert.Equal("3", Hud.kills_txt.label.text);
+        Host.Wait(1);
+        Assert.Equal("4", Hud.kills_txt.label.text);
 
         Game.time = 95;
         Game.s1 = 2;
@@ -144,6 +149,7 @@ public class BattleTests : GameTest
         }
         int fadedOut = alphas.FindIndex(a => a < 0.1f);
         Assert.True(fadedOut >= 0 && alphas.Skip(fadedOut).Any(a => a > 0.9f));
+        Assert.Contains(Enumerable.Range(fadedOut + 1, 59 - fadedOut), i => alphas[i] > 0.2f && alphas[i] < 0.8f && alphas[i] > alphas[i - 1]);
 
         ShipItem enemy = Game.enemy_ships[0];
         enemy.ship.transform.position = Vector3.zero;
@@ -177,6 +183,13 @@ public class BattleTests : GameTest
         Assert.Equal(target.transform.position, Clones("hp_text")[0].transform.position);
         Host.Wait(1);
         Assert.Empty(Clones("hp_text"));
+        Click("shoot_setting_icon");
+        Hud.addHPAI(target, 1);
+        Host.Wait(0.3f);
+        Assert.Empty(Clones("hp_text"));
+        Click("shoot_setting_icon");
+        Host.Wait(0.3f);
+        Assert.Single(Clones("hp_text"));
     }
 
     [Fact]

@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using KBEngine;
 using Saber.Constant;
 using Saber.Scenes;
+using Saber.Web;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +29,8 @@ public abstract class GameTest
         Clear(typeof(testAndroid), "ads_showing");
         Server.calls.Clear();
         Server.online = true;
+        Common.urlPort = "";
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     static void Clear(Type type, string field)

@@ -164,6 +164,14 @@ public class MenuTests : GameTest
         Host.Wait(0.1f);
         Assert.Contains("main_ship_1_09_button", Items(MainButton.instance.ship_list_all).Select(n => n));
         Assert.Equal(2, Items(MainButton.instance.ship_list_dd).Length);
+        UIPanel dd = MainButton.instance.ship_list_dd.transform.parent.GetComponent<UIPanel>();
+        Assert.Equal(0, dd.alpha);
+        Click("main_filter_dd");
+        Assert.Equal(1, dd.alpha);
+        KBEngine.Event.fireOut("refreshShipList", new List<string> { "ship_ca_02", "ship_dd_01", "ship_bb_03" });
+        Host.Wait(0.1f);
+        Assert.Equal(new[] { "main_ship_1_02_button", "main_ship_1_07_button", "main_ship_114_button" }, Items(MainButton.instance.ship_list_all));
+        Assert.Single(Items(MainButton.instance.ship_list_dd));
 
         Player.setDefinedProperty("list_av", new List<string> { "ship_bb_02" });
         Application.LoadLevel("test");

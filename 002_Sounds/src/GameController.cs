@@ -37,6 +37,7 @@ public class GameController : MonoBehaviour
 
     private List<GameObject> baozhas = new List<GameObject>();
     private List<GameObject> shuihuas = new List<GameObject>();
+    private bool begun;
 
     void Awake()
     {
@@ -45,9 +46,9 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs after the HUD's Start, which makes the health bars.
+    /// Runs on the first frame, once every Start has run: the HUD makes the health bars in its Start.
     /// </summary>
-    void Start()
+    private void Begin()
     {
         ui.setShip(player);
         ally_ships.Add(Item(player, 1));
@@ -79,6 +80,11 @@ public class GameController : MonoBehaviour
 
     void Update()
     {
+        if (!begun)
+        {
+            begun = true;
+            Begin();
+        }
         if (ui.start && !quit)
         {
             time -= Time.deltaTime;

@@ -38,8 +38,16 @@ public class NumScroll : MonoBehaviour
     {
         if (time > 0)
         {
-            time = Mathf.Clamp(time - Time.deltaTime, 0, interval);
-            now_num = (int)Mathf.Lerp(num, target_num, (interval - time) / interval);
+            time -= Time.deltaTime;
+            if (time <= 0)
+            {
+                time = 0;
+                now_num = num = target_num;
+            }
+            else
+            {
+                now_num = (int)Mathf.Lerp(num, target_num, (interval - time) / interval);
+            }
             label.text = "" + now_num;
         }
     }
