@@ -23,8 +23,7 @@ public class AdTests : GameTest
     public void BackToTheMainPageShowsTheAdOfTheScreenLeft()
     {
         StartGame();
-        Env.Freshman = false;
-        Env.daily_show = true;
+        Veteran();
         Click("main_rank_button", "rank_close");
         Assert.True(Shown("rank_panel"));
         Assert.Contains("full-screen ad 15", Output(() => Click("rank_close")));

@@ -34,8 +34,7 @@ public class BattleTests : GameTest
     public void ASoloLevelStartsPausedBehindItsMissionWithEveryShipOnTheMap()
     {
         StartGame();
-        Env.Freshman = false;
-        Env.daily_show = true;
+        Veteran();
         Assert.Matches("play start_[01]", Output(() => { Click("main_battle_button", "mission_start_button"); Host.Wait(0.2f); }));
         Assert.Same(Ship, Hud.ship);
         Assert.Equal(0, Time.timeScale);

@@ -63,13 +63,20 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// From the menu to the first solo level, past its mission info, as a player who has done the
-    /// tutorial and seen today's daily bonus.
+    /// A player who has done the tutorial and seen today's daily bonus.
     /// </summary>
-    protected static void StartLevel()
+    protected static void Veteran()
     {
         Env.Freshman = false;
         Env.daily_show = true;
+    }
+
+    /// <summary>
+    /// From the menu to the first solo level, past its mission info, as a veteran player.
+    /// </summary>
+    protected static void StartLevel()
+    {
+        Veteran();
         Click("main_battle_button", "mission_start_button");
         Host.Wait(0.2f);
         Host.Run("key escape");

@@ -15,14 +15,12 @@ public class MenuTests : GameTest
     static Entity Player { get { return KBEngineApp.app.player(); } }
 
     /// <summary>
-    /// Starts as a player past the tutorial who has seen today's daily bonus, and closes the ads
-    /// the menu shows.
+    /// Starts as a veteran player and closes the ads the menu shows.
     /// </summary>
     static void StartPlayer()
     {
         StartGame();
-        Env.Freshman = false;
-        Env.daily_show = true;
+        Veteran();
         Run("key escape");
     }
 
@@ -318,8 +316,7 @@ public class MenuTests : GameTest
         Assert.Equal("freshman", Application.loadedLevelName);
         Application.LoadLevel("test");
         Host.Wait(1.2f);
-        Env.Freshman = false;
-        Env.daily_show = true;
+        Veteran();
         Run("key escape");
         Click("main_pvp_button");
         Assert.Equal("COMPLETE LEVEL 1-4 TO UNLOCK", Pop);
