@@ -21,7 +21,7 @@ public static class Scenes
         "main_panel: main_shop_button main_rank_button main_pvp_button main_upgrade_button main_battle_button daily_button limited_offer_button_bg main_more main_ads main_setting_button info_button main_video_button",
         "shop_1_panel: ship_info_button shop_1_close",
         "shop_2_panel: shipinfo_quanjing ship_jinbi_button ship_yinbi_button shop_2_close",
-        "ship_info_panel: ship_info_back",
+        "ship_info_panel: ship_info_close",
         "daily_panel: get_daily_bonus chakan_Ship daily_close",
         "upgrade_panel: upgrade_button upgrade_close",
         "rank_panel: current_rank_button rank_tishi_button rank_close",
@@ -43,6 +43,16 @@ public static class Scenes
         "info_panel: info_close",
         "recharge_1_panel: recharge_1_close",
         "recharge_2_panel: recharge_2_close",
+    };
+
+    /// <summary>
+    /// On a low-end device the menu is its plain buttons and the quit dialog: MainButton answers
+    /// no other name there and keeps no history.
+    /// </summary>
+    static readonly string[] LowMenuPanels =
+    {
+        "*main_panel: main_more main_battle_button",
+        "quit_panel: quit_yes quit_close",
     };
 
     static readonly string[] BattlePanels =
@@ -84,6 +94,11 @@ public static class Scenes
         {
             foreach (MonoBehaviour script in root.GetComponentsInChildren<MonoBehaviour>(true))
             {
+                // The low-end menu holds only its own panels.
+                if (script is MainButton && !MyEnvironment.GetInstance().getHigh())
+                {
+                    continue;
+                }
                 Fill(script);
             }
         }
@@ -118,13 +133,12 @@ public static class Scenes
         new GameObject("AudioManager").AddComponent<AudioManager>();
         GameObject root = new GameObject("UI Root");
         MainButton menu = root.AddComponent<MainButton>();
-        Panels(root, menu, MenuPanels);
-        // On a low-end device the menu is its plain buttons: nothing there hides the loading panel.
         if (!MyEnvironment.GetInstance().getHigh())
         {
-            menu.loading_panel.active = false;
-            menu.main_panel.SetActiveRecursively(true);
+            Panels(root, menu, LowMenuPanels);
+            return;
         }
+        Panels(root, menu, MenuPanels);
         Make("main_drag", root.transform, typeof(DragAndPress)).GetComponent<DragAndPress>().drag = true;
         menu.juhua = Make("juhua", root.transform, typeof(NGUIJuhua));
         menu.button = Make("button", root.transform, typeof(NGUIShipItem), typeof(UIDragScrollView), typeof(UIEvent), typeof(UISprite));

@@ -291,10 +291,11 @@ public class BattleTests : GameTest
         Assert.Equal("MISSION COMPLETE", Get<UILabel>("result").text);
         Assert.Equal(1, Env.getLevel(1).complete);
         Assert.Equal(new[] { "1" }, Env.wait_list);
+        Assert.Equal("main_ship_1_01_button", MainButton.instance.ship_list_all.transform.GetChild(0).name);
     }
 
     [Fact]
-    public void TheTutorialStepsOnThroughItsLocksAndSkipEndsIt()
+    public void TheTutorialStepsOnThroughItsLocks()
     {
         StartGame();
         Click("main_battle_button");
@@ -322,10 +323,18 @@ public class BattleTests : GameTest
         Assert.Equal(10, Game.fresh_step);
         Run("key escape");
         Assert.Equal("freshman", Application.loadedLevelName);
+    }
 
+    [Fact]
+    public void ASkipDuringTheCameraFlightEndsTheTutorialOnItsRatePage()
+    {
+        StartGame();
+        Click("main_battle_button");
+        Host.Wait(0.5f);
         Click("skip");
+        Host.Wait(4);
         Assert.Equal(11, Game.fresh_step);
-        Assert.True(Shown("rate_panel") && !Shown("tu_10") && !Shown("tu_4"));
+        Assert.True(Shown("rate_panel") && !Shown("tu_0") && !Shown("tu_1"));
         Assert.False(Env.Freshman);
         Assert.Contains("open market://details?id=", Output(() => Click("rate_button")));
         Host.Wait(0.2f);

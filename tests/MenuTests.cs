@@ -125,9 +125,9 @@ public class MenuTests : GameTest
 
         Click("main_shop_button", "ship_info_button");
         Assert.True(Shown("ship_info_panel"));
-        Click("ship_info_back");
-        Assert.True(!Shown("ship_info_panel") && Shown("shop_1_panel"));
-        Click("shop_1_close");
+        Click("ship_info_close", "shop_ship_03");
+        Assert.True(!Shown("ship_info_panel") && Shown("shop_2_panel"));
+        Click("shop_2_close");
 
         KBEngine.Event.fireOut("juhua", true);
         Click("shop_1_close");
@@ -417,7 +417,7 @@ public class MenuTests : GameTest
     public void LowModeTogglesTheQuitDialogAfterHidingTheAds()
     {
         StartGame(low: true);
-        Assert.False(Shown("quit_panel"));
+        Assert.Equal("scene test\nUI Root\n  main_panel\n    main_more\n    main_battle_button\n", Host.Tree());
         Assert.True(testAndroid.isAdsShowing());
         Run("key escape");
         Assert.False(testAndroid.isAdsShowing() || Shown("quit_panel"));

@@ -38,6 +38,7 @@ public class GameController : MonoBehaviour
     private List<GameObject> baozhas = new List<GameObject>();
     private List<GameObject> shuihuas = new List<GameObject>();
     private bool begun;
+    private bool skipped;
 
     void Awake()
     {
@@ -91,8 +92,16 @@ public class GameController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The next tutorial step; a skipped tutorial stays at its last step, 11, when the camera
+    /// flight ends after the skip.
+    /// </summary>
     public void Next()
     {
+        if (skipped)
+        {
+            return;
+        }
         Show(fresh_step, false);
         fresh_step++;
         Show(fresh_step, true);
@@ -100,6 +109,7 @@ public class GameController : MonoBehaviour
 
     public void Skip()
     {
+        skipped = true;
         foreach (GameObject step in tu)
         {
             step.SetActiveRecursively(false);

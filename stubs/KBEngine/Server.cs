@@ -15,7 +15,8 @@ namespace KBEngine
                 { "limited_offer_time", 0.0 },
                 { "now_time", (double)DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
                 { "avatar_array", new List<object> { new Dictionary<string, object> { { "name", "captain" } } } },
-                { "list_av", new List<string>() },
+                // A new account owns the default ship, the first of the game's ship names.
+                { "list_av", new List<string> { "ship_ca_01" } },
                 { "register", 0 },
                 { "daily", 1 },
             };

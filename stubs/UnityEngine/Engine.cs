@@ -317,15 +317,42 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("open " + url); }
     }
 
+    /// <summary>Kept, as on the device, in one file in persistentDataPath: a line "key TAB i|s TAB value" each; read at first use, written on each set.</summary>
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        static bool loaded;
 
-        public static int GetInt(string key, int defaultValue) { object v; return prefs.TryGetValue(key, out v) ? (int)v : defaultValue; }
-        public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static string GetString(string key, string defaultValue) { object v; return prefs.TryGetValue(key, out v) ? (string)v : defaultValue; }
-        public static void SetString(string key, string value) { prefs[key] = value; }
-        public static void DeleteAll() { prefs.Clear(); }
+        static string File { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs"); } }
+
+        static Dictionary<string, object> Prefs()
+        {
+            if (!loaded && System.IO.File.Exists(File))
+            {
+                foreach (string line in System.IO.File.ReadAllLines(File))
+                {
+                    string[] p = line.Split('\t');
+                    prefs[p[0]] = p[1] == "i" ? int.Parse(p[2]) : (object)p[2];
+                }
+            }
+            loaded = true;
+            return prefs;
+        }
+
+        static void Set(string key, object value)
+        {
+            Prefs()[key] = value;
+            var lines = new List<string>();
+            foreach (KeyValuePair<string, object> p in prefs) lines.Add(p.Key + "\t" + (p.Value is int ? "i" : "s") + "\t" + p.Value);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllLines(File, lines);
+        }
+
+        public static int GetInt(string key, int defaultValue) { object v; return Prefs().TryGetValue(key, out v) ? (int)v : defaultValue; }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static string GetString(string key, string defaultValue) { object v; return Prefs().TryGetValue(key, out v) ? (string)v : defaultValue; }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static void DeleteAll() { prefs.Clear(); loaded = false; }
     }
 
     public class TextAsset : Object
