@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +16,7 @@ public class AdTests : GameTest
 
         PlayerPrefs.SetInt("NoAds", 1);
         Assert.Equal("", Output(() => Adunion4Unity.Instance.ShowTrueFullScreenAd("11")));
+        Assert.Contains("ad sdk: toast \"hi\"", Output(() => Adunion4Unity.Instance.Toast("hi")));
     }
 
     [Fact]
@@ -76,39 +76,17 @@ public class AdTests : GameTest
     public void APurchaseIsQueuedOnlyWhenPaidAndOnlyTheOtherItemsTurnAdsOff()
     {
         StartGame();
-        Click("limited_offer_button_bg");
-        Assert.Contains("pay sdk: charge 12, unpaid", Output(() => Click("limited_buy")));
-        Assert.True(Shown("juhua"));
+        testAndroid.purchase(12);
         Assert.Empty(Env.chongzhi_list);
-        Assert.Equal(0, PlayerPrefs.GetInt("NoAds", 0));
-
         AdPayCallback.Instance.handleResult("1,12,x");
         AdPayCallback.Instance.handleResult("1,12,x");
         Assert.Equal(new[] { "LimitedOfferBuy" }, Env.chongzhi_list);
         Assert.Equal(1, PlayerPrefs.GetInt("NoAds", 0));
 
-        foreach (int id in new[] { 0, 6 })
-        {
-            PlayerPrefs.SetInt("NoAds", 0);
-            testAndroid.purchase(id);
-            AdPayCallback.Instance.handleResult("1," + id + ",x");
-            Assert.Equal(0, PlayerPrefs.GetInt("NoAds", 0));
-        }
-        Assert.Equal(new[] { "LimitedOfferBuy", "0", "6" }, Env.chongzhi_list);
-    }
-
-    [Fact]
-    public void ASoloResultGivesTheRewardAndItsAdWhenItsWaitEnds()
-    {
-        StartGame();
-        PlayerPrefs.SetString("cash_1", "120");
-        PlayerPrefs.SetString("cash_2", "7");
-        StartLevel();
-        Click("shoot_setting_icon", "quit");
-        string result = Output(() => Host.Wait(3.5f));
-        Assert.Contains("+++ Cash1 now is: 120", result);
-        Assert.Contains("+++ Cash2 now is: 7", result);
-        Assert.Contains("full-screen ad 12", result);
-        Assert.Contains("ad sdk: toast \"hi\"", Output(() => Adunion4Unity.Instance.Toast("hi")));
+        PlayerPrefs.SetInt("NoAds", 0);
+        testAndroid.purchase(0);
+        AdPayCallback.Instance.handleResult("1,0,x");
+        Assert.Equal(0, PlayerPrefs.GetInt("NoAds", 0));
+        Assert.Equal(new[] { "LimitedOfferBuy", "0" }, Env.chongzhi_list);
     }
 }

@@ -276,16 +276,22 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void AWonSoloLevelIsCompletedQueuedAndShownInTheMenu()
+    public void AWonSoloLevelIsCompletedQueuedRewardedAndShownInTheMenu()
     {
         StartGame();
+        PlayerPrefs.SetString("cash_1", "120");
+        PlayerPrefs.SetString("cash_2", "7");
         StartLevel();
         foreach (ShipController enemy in Game.enemies)
         {
             enemy.hp = 0;
         }
         Click("shoot_setting_icon", "quit");
-        Host.Wait(1.3f);
+        Assert.DoesNotContain("Cash1", Output(() => Host.Wait(1.3f)));
+        string reward = Output(() => Host.Wait(2.2f));
+        Assert.Contains("+++ Cash1 now is: 120", reward);
+        Assert.Contains("+++ Cash2 now is: 7", reward);
+        Assert.Contains("full-screen ad 12", reward);
         Assert.True(Shown("alone_panel"));
         Assert.Equal("LEVEL 1", Get<UILabel>("title").text);
         Assert.Equal("MISSION COMPLETE", Get<UILabel>("result").text);

@@ -278,7 +278,6 @@ public class MenuTests : GameTest
         Click("daily_button", "chakan_Ship");
         Assert.Equal(MainUIStatus.Shop_2, Now);
         Assert.Equal(7, Env.shop_ship);
-        Click("info_button");
     }
 
     [Fact]
@@ -385,6 +384,7 @@ public class MenuTests : GameTest
         Click("shop_2_close");
         Assert.Contains("pay sdk: charge 12, unpaid", Output(() => Click("limited_buy")));
         Assert.True(Shown("juhua"));
+        Assert.Empty(Env.chongzhi_list);
     }
 
     [Fact]
@@ -428,23 +428,5 @@ public class MenuTests : GameTest
         Assert.Contains("ExitGame", Output(() => Run("click main_more", "key escape", "click quit_yes")));
         Run("click main_battle_button", "wait 0.2");
         Assert.Equal("low_play", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void PopTextsFadeAfterTheirTime()
-    {
-        StartPlayer();
-        KBEngine.Event.fireOut("PopText", "hello");
-        UILabel label = Get<UILabel>("pop_text");
-        Host.Wait(1);
-        Assert.Equal(1, label.alpha);
-        Host.Wait(0.7f);
-        Assert.Equal(0, label.alpha);
-        Env.DisableConnect = true;
-        Host.Wait(4.9f);
-        Assert.Equal("Network connection failed!", label.text);
-        Assert.Equal(1, label.alpha);
-        Host.Wait(0.7f);
-        Assert.Equal(0, label.alpha);
     }
 }

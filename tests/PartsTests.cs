@@ -18,9 +18,9 @@ public class PartsTests : GameTest
     [Fact]
     public void TheTutorialCameraFliesTheShortWayRoundAndHandsOn()
     {
-        StartGame();
-        Click("main_battle_button");
-        Host.Wait(3.5f);
+        GameController game = new GameObject("game") { active = false }.AddComponent<GameController>();
+        game.tu = new GameObject[0];
+        GameController.instance = game;
         var target = new GameObject("target");
         target.transform.position = new Vector3(30, 0, 0);
         target.transform.eulerAngles = new Vector3(0, 10, 0);
@@ -31,9 +31,9 @@ public class PartsTests : GameTest
         Host.Wait(1.5f);
         Assert.Equal(15, flight.transform.position.x, 0);
         Assert.True(flight.transform.eulerAngles.y < 2 || flight.transform.eulerAngles.y > 358);
-        Assert.Equal(1, GameController.instance.fresh_step);
+        Assert.Equal(0, game.fresh_step);
         Host.Wait(1.6f);
-        Assert.Equal(2, GameController.instance.fresh_step);
+        Assert.Equal(1, game.fresh_step);
         Assert.False(Shown("flight"));
         Assert.Equal(new Vector3(30, 0, 0), flight.transform.position);
         Assert.Equal(new Vector3(0, 10, 0), flight.transform.eulerAngles);
@@ -68,16 +68,23 @@ public class PartsTests : GameTest
     {
         StartGame();
         PopText pop = MainButton.instance.pop_text;
+        UILabel label = pop.GetComponent<UILabel>();
         Host.Wait(1);
-        pop.show("hi", 2);
+        KBEngine.Event.fireOut("PopText", "hi");
         Assert.Equal(Vector3.zero, pop.transform.localScale);
         Host.Wait(0.6f);
         Assert.Equal(Vector3.one, pop.transform.localScale);
-        Assert.Equal("hi", pop.GetComponent<UILabel>().text);
-        Host.Wait(1.3f);
-        Assert.Equal(1, pop.GetComponent<UILabel>().alpha);
+        Assert.Equal("hi", label.text);
+        Host.Wait(0.4f);
+        Assert.Equal(1, label.alpha);
         Host.Wait(0.7f);
-        Assert.Equal(0, pop.GetComponent<UILabel>().alpha);
+        Assert.Equal(0, label.alpha);
+        Env.DisableConnect = true;
+        Host.Wait(4.9f);
+        Assert.Equal("Network connection failed!", label.text);
+        Assert.Equal(1, label.alpha);
+        Host.Wait(0.7f);
+        Assert.Equal(0, label.alpha);
     }
 
     [Fact]

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
 
         public static Object Instantiate(Object original) { return Engine.Instantiate((GameObject)original); }
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
@@ -74,9 +73,7 @@ namespace UnityEngine
         internal int frame;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
