@@ -105,12 +105,21 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Audio/NAME: an object NAME with a blank one-second clip; the scene music loops. Ship_Show/N: a
-    /// ship with its upgrade camera view.
+    /// The sounds the game ships under Resources/Audio.
+    /// </summary>
+    static readonly string[] Sounds = "Music_Win,Music_Fail,Music_Menu,Music_matching,Music_Start,button,fire_,water_,baozha_,die,launchrocket,start_0,start_1,upgrade,mission complete".Split(',');
+
+    /// <summary>
+    /// Audio/NAME: an object NAME with a blank one-second clip; the scene music loops; a name the
+    /// game does not ship is not found. Ship_Show/N: a ship with its upgrade camera view.
     /// </summary>
     public static Object Prefab(string path)
     {
         string[] parts = path.Split('/');
+        if (parts[0] == "Audio" && Array.IndexOf(Sounds, parts[1]) < 0)
+        {
+            return null;
+        }
         var prefab = new GameObject(parts[0] == "Audio" ? parts[1] : "ship_show_" + parts[1]);
         if (parts[0] == "Audio")
         {

@@ -182,7 +182,9 @@ public class MenuTests : GameTest
     public void TheShopPreviewsAShipAndBuysItWithGoldOrSilver()
     {
         StartPlayer();
-        Click("main_shop_button", "shop_ship_07");
+        Click("main_shop_button", "shop_ship_01", "shop_2_close");
+        Assert.True(Shown("shop_1_panel") && Shown("ship_show_1(Clone)"));
+        Click("shop_ship_07");
         Assert.True(Shown("shop_2_panel") && Shown("ship_show_7(Clone)") && !Shown("ship_show_1(Clone)"));
         Assert.True(Get<CameraEffect>("Main Camera").enabled);
         Click("shipinfo_quanjing");
@@ -229,6 +231,8 @@ public class MenuTests : GameTest
         Click("upgrade_button");
         Assert.Equal(new[] { "updateShip(1, 2)" }, Server.calls);
         Assert.Equal("Network connection failed!", Pop);
+        Click("upgrade_close");
+        Assert.Equal(Vector3.zero, Find("Main Camera").transform.position);
     }
 
     [Fact]

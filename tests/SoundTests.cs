@@ -106,7 +106,8 @@ public class SoundTests : GameTest
         Host.Wait(1);
         Assert.Empty(Sound.audioSources);
         Sound.Fire();
-        Sound.Win();
+        Sound.Water(15);
+        Sound.Baozha(15);
     }
 
     [Fact]
@@ -117,7 +118,11 @@ public class SoundTests : GameTest
         Assert.False(Sound.IsPlaying("Music_Menu"));
         Assert.DoesNotContain(Sound.currentMusics, s => s.name == "Music_Menu");
         Sound.PlayMusic("Music_Win");
-        Host.Wait(1.1f);
+        Host.Wait(0.6f);
+        Sound.PlayMusic("Music_Win");
+        Host.Wait(0.6f);
+        Assert.True(Sound.IsPlaying("Music_Win"));
+        Host.Wait(0.5f);
         Assert.DoesNotContain(Sound.currentMusics, s => s.name == "Music_Win");
         Sound.PlayMusic("Music_Menu");
         Sound.PauseMusic("Music_Menu");
@@ -169,6 +174,8 @@ public class SoundTests : GameTest
         Sound.toggle = false;
         Sound.PlayEffect("fire_0");
         Sound.PlayMusic("Music_Fail");
+        Sound.PlayEffect("button", Vector3.one);
         Assert.False(Sound.IsPlaying("fire_0") || Sound.IsPlaying("Music_Fail"));
+        Assert.Equal(copies, Engine.Roots().Sum(g => g.GetComponentsInChildren<AudioSource>().Length));
     }
 }

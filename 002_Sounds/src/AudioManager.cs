@@ -95,10 +95,8 @@ public class AudioManager : AbsSoundManager<AudioManager>
 		}
         w_n++;
         w_n %= 10;
-        AudioSource audioSource = getAudio(water + w_n);
         // Volume grows with distance, from 0.3 at dis 0 to 0.9 at dis 30; at dis 15 it is 0.6.
-        audioSource.volume = 0.3f + Mathf.Lerp(0, 0.6f, dis / 30f);
-        PlayEffect(water + w_n);
+        PlayEffect(0.3f + Mathf.Lerp(0, 0.6f, dis / 30f), water + w_n);
     }
 
 	public void Die(float dis)
@@ -132,9 +130,7 @@ public class AudioManager : AbsSoundManager<AudioManager>
 		}
         b_n++;
         b_n %= 10;
-        AudioSource audioSource = getAudio(baozha + b_n);
-        audioSource.volume = 0.3f + Mathf.Lerp(0, 0.6f, dis / 30f);
-        PlayEffect(baozha + b_n);
+        PlayEffect(0.3f + Mathf.Lerp(0, 0.6f, dis / 30f), baozha + b_n);
     }
 
     // Use this for initialization
@@ -245,7 +241,6 @@ public class AudioManager : AbsSoundManager<AudioManager>
 		}
 		else if (Application.loadedLevelName.Contains("ri"))
 		{
-            StopAllMusic();
             bgm = match;
 			if (!IsPlaying(bgm))
 			{

@@ -823,9 +823,9 @@ public class MainButton : UIButtonListenner {
         }
         if (stack.Count != 0)
         {
-            // last still holds the state before now here, so the upgrade camera moves back only
-            // when it had moved forward for Upgrade.
-            if (last == MainUIStatus.Upgrade)
+            // The upgrade camera moves back when Upgrade is left, and when it is returned to, as
+            // Change moves it forward again there.
+            if (now == MainUIStatus.Upgrade || stack[stack.Count - 1] == MainUIStatus.Upgrade)
             {
                 cm2.move();
             }
@@ -941,8 +941,8 @@ public class MainButton : UIButtonListenner {
                 if (environment.Ship != environment.shop_ship)
                 {
                     ship.SetActiveRecursively(false);
-                    shop_ship = getShip(environment.shop_ship);
                 }
+                shop_ship = getShip(environment.shop_ship);
                 if (environment.getShopShip().have == 0 && environment.getHigh())
                 {
                     cm2.GetComponent<CameraEffect>().On();

@@ -31,6 +31,11 @@ namespace Jalrinor.Sounds
         int musicCount = 10;//默认背景音乐最大同时同效果数目
         int effectCount = 10;//默认音效最大同时同效果数目
 
+        /// <summary>
+        /// Counts each source's plays and pauses, so a stop timer ends only the play that set it.
+        /// </summary>
+        Dictionary<AudioSource, int> plays = new Dictionary<AudioSource, int>();
+
         #region Utility
         
         public virtual bool IsPlaying(string name)
@@ -79,6 +84,10 @@ namespace Jalrinor.Sounds
         public virtual void PlayEffect(float volume, string name)
         {
             AudioSource audioSource = GetAudioSource(name);
+            if( audioSource == null )
+            {
+                return;
+            }
             audioSource.volume = volume;
             PlayEffect(audioSource);
         }
@@ -164,8 +173,12 @@ namespace Jalrinor.Sounds
         }
         IEnumerator StopMusicDelayC(AudioSource audioSource, float delay)
         {
+            int play = Count(audioSource);
             yield return new WaitForSeconds(delay);
-            StopMusic(audioSource);
+            if( plays[audioSource] == play )
+            {
+                StopMusic(audioSource);
+            }
         }
         void PauseMusic(AudioSource audioSource)
         {
@@ -174,6 +187,7 @@ namespace Jalrinor.Sounds
                 return;
             }
             audioSource.Pause();
+            Count(audioSource);
         }
         #endregion
         #region 播放音效
@@ -219,8 +233,6 @@ namespace Jalrinor.Sounds
                 audioSource.Play();
             if( !audioSource.loop )
             {
-                // The scheduled stop is not cancelled by a later Stop, so a replay within
-                // clip.length can be cut short by an earlier timer.
                 StopEffectDelay(audioSource, audioSource.clip.length);
             }
 
@@ -241,8 +253,12 @@ namespace Jalrinor.Sounds
         }
         IEnumerator StopEffectDelayC(AudioSource audioSource, float delay)
         {
+            int play = Count(audioSource);
             yield return new WaitForSeconds(delay);
-            StopEffect(audioSource);
+            if( plays[audioSource] == play )
+            {
+                StopEffect(audioSource);
+            }
         }
         void PauseEffect(AudioSource audioSource)
         {
@@ -251,6 +267,7 @@ namespace Jalrinor.Sounds
                 return;
             }
             audioSource.Pause();
+            Count(audioSource);
         }
         #endregion
         public virtual void PlayEffect(AudioSource audioSource, Vector3 position)
@@ -260,11 +277,11 @@ namespace Jalrinor.Sounds
 
         /// <summary>
         /// Plays a temporary copy at position, so the same source can sound in several places at
-        /// once; the copy is destroyed after one clip length and toggle is not checked.
+        /// once; the copy is destroyed after one clip length.
         /// </summary>
         public virtual IEnumerator PlayEffectC(AudioSource audioSource, Vector3 position)
         {
-            if( audioSource != null )
+            if( toggle && audioSource != null )
             {
                 GameObject a = Instantiate(audioSource.gameObject) as GameObject;
                 a.transform.parent = transform;
@@ -299,6 +316,13 @@ namespace Jalrinor.Sounds
                 }
             }
             return null;
+        }
+        int Count(AudioSource audioSource)
+        {
+            int n;
+            plays.TryGetValue(audioSource, out n);
+            plays[audioSource] = n + 1;
+            return n + 1;
         }
         bool IsPlaying(AudioSource audioSource)
         {
